@@ -6,7 +6,6 @@ using UnityEngine;
 using DG.Tweening;
 using TMPro;
 using UnityEngine.UI;
-using Utils;
 
 public class Card : MonoBehaviour
 {

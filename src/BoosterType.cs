@@ -1,0 +1,8 @@
+public enum BoosterType
+{
+    Shovel,
+    Magnet,
+    MagicBean,
+    Lens,
+    ExtraCards
+}
