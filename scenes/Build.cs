@@ -100,4 +100,21 @@ public static class Build
         toggle.offStateGO = Sprite("Off", g, "check_off", 0, 0, -1).gameObject;
         return toggle;
     }
+
+    /// <summary>An inactive story dialog: a click anywhere sends the message to the target.</summary>
+    public static SpeakDialog Speak(string name, GameObject parent, GameObject target, string message)
+    {
+        var g = Obj(name, parent, 0, 0, -150);
+        var d = g.AddComponent<SpeakDialog>();
+        Item(g, target, message, 1920, 1080);
+        d.Black = Sprite("Black", g, "black", 0, 0, 5);
+        d.Black.scale = new Vector3(1920, 1080, 1);
+        d.Dialog = Sprite("Dialog", g, "speech_bubble", 150, -250, -1).gameObject;
+        d.Label = Text("Label", d.Dialog, "", 0, 0, -1);
+        d.Elof = Sprite("Elof", g, "elof", -650, -250, -2).gameObject;
+        d.Idyl = Sprite("Idyl", g, "idyl", -650, -250, -2).gameObject;
+        d.Freyr = Sprite("Freyr", g, "freyr", -650, -250, -2).gameObject;
+        g.SetActive(false);
+        return d;
+    }
 }

@@ -16,10 +16,12 @@ public class LevelButtonCover : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the unlock flag of the level recorded in UnlockingNow, then hides the cover.
+    /// Ends the unlock animation of the level recorded in UnlockingNow: unlocks the level, clears
+    /// its unlock flag, then hides the cover.
     /// </summary>
     private void HideCover()
     {
+        UnlockingNow.LevelProgress.Locked = false;
         UnlockingNow.LevelProgress.NeedShowUnlockedAnimation = false;
         gameObject.SetActive(false);
     }

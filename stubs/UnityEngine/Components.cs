@@ -113,6 +113,13 @@ namespace UnityEngine
         public void SetBool(string n, bool v) { bools[n] = v; if (v && playTime < 0) playTime = 0; }
         public bool GetBool(string n) { bool v; return bools.TryGetValue(n, out v) && v; }
 
+        /// <summary>As in Unity, a deactivated animator goes back to its first state.</summary>
+        void OnDisable()
+        {
+            bools.Clear();
+            playTime = -1;
+        }
+
         void Update()
         {
             if (playTime < 0 || playTime >= clipLength) return;
