@@ -66,7 +66,7 @@ public static class Build
     }
 
     /// <summary>An inactive dialog: a panel, and a backdrop that keeps clicks from what lies behind.</summary>
-    public static GameObject Dialog(string name, GameObject parent = null, float z = -100, string panel = "panel")
+    public static GameObject Dialog(string name, GameObject parent = null, float z = -300, string panel = "panel")
     {
         var d = Obj(name, parent, 0, 0, z);
         Box(Obj("Backdrop", d, 0, 0, 5), 1920, 1080, 1);
@@ -102,9 +102,9 @@ public static class Build
     }
 
     /// <summary>An inactive story dialog: a click anywhere sends the message to the target.</summary>
-    public static SpeakDialog Speak(string name, GameObject parent, GameObject target, string message)
+    public static SpeakDialog Speak(string name, GameObject parent, GameObject target, string message, float z = -400)
     {
-        var g = Obj(name, parent, 0, 0, -150);
+        var g = Obj(name, parent, 0, 0, z);
         var d = g.AddComponent<SpeakDialog>();
         Item(g, target, message, 1920, 1080);
         d.Black = Sprite("Black", g, "black", 0, 0, 5);

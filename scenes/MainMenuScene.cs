@@ -43,7 +43,7 @@ public static class MainMenuScene
         create.btCancel = Build.Button("btCancel", menu.formCreatePlayer, g, "CloseDialog", 120, -120).gameObject.AddComponent<tk2dUIHoverDisabledItem>();
 
         // Error
-        var error = Build.Dialog("formError", g, -200);
+        var error = Build.Dialog("formError", g, -400);
         menu.formError = error.AddComponent<formError>();
         menu.formError.message = Build.Text("message", error, "", 0, 50, -1);
         Build.Button("CloseDialog", error, g, "CloseDialog", 0, -120);
@@ -69,7 +69,7 @@ public static class MainMenuScene
         players.btDelete = Build.Button("Delete", menu.formPlayers, menu.formPlayers, "Delete", 80, -200, 140).gameObject.AddComponent<tk2dUIHoverDisabledItem>();
         Build.Button("CloseDialog", menu.formPlayers, g, "CloseDialog", 240, -200, 140);
 
-        players.dialogDeletePlayer = Build.Dialog("dialogDeletePlayer", g, -150);
+        players.dialogDeletePlayer = Build.Dialog("dialogDeletePlayer", g);
         players.dialogDeletePlayer.AddComponent<formDeletePlayer>();
         players.deleteplayertext = Build.Text("deleteplayertext", players.dialogDeletePlayer, "", 0, 50, -1);
         Build.Button("DeletePlayerOk", players.dialogDeletePlayer, players.dialogDeletePlayer, "DeletePlayerOk", -120, -120);

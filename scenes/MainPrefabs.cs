@@ -33,7 +33,7 @@ public static class MainPrefabs
     [Prefab("Prefabs/formOptions")]
     public static GameObject Options()
     {
-        var g = Build.Dialog("formOptions", null, -300);
+        var g = Build.Dialog("formOptions", null, -500);
         g.SetActive(true);
         var options = g.AddComponent<interfaceOptions>();
         options.cbShowHelp = Build.Toggle("cbShowHelp", g, g, "cbShowHelp_OnToggle", -300, 250);

@@ -77,7 +77,7 @@ public static class MapScene
 
     static void PlayDialog(Map map, GameObject target)
     {
-        var d = map.formPlay = Build.Dialog("formPlay", null, -100);
+        var d = map.formPlay = Build.Dialog("formPlay");
         var play = d.AddComponent<MapPlay>();
         map.labelPlayChapter = Build.Text("labelPlayChapter", d, "", 0, 250, -1);
         play.ChapterStars = Build.Text("ChapterStars", Build.Sprite("StarPanel", d, "star_panel", 0, -120, -1).gameObject, "", 0, 0, -1);
@@ -120,7 +120,7 @@ public static class MapScene
 
     static void Store(Map map, GameObject target)
     {
-        var d = map.formStore = Build.Dialog("formStore", null, -100);
+        var d = map.formStore = Build.Dialog("formStore");
         Build.Button("CloseStore", d, target, "CloseStore", 400, 300, 60);
         for (int i = 0; i < 5; i++)
         {
