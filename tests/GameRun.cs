@@ -14,12 +14,12 @@ public class GameRun
     public readonly string Data;
     public Runner Runner;
 
-    public GameRun(string scene = "publishersplash", string save = null)
+    public GameRun(string scene = "publishersplash", string save = null, string data = null)
     {
         Engine.Reset();
         Utils.ModalDialogs.Clear();
         CardBoard.TestingFromEditor = false;
-        Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Data = data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Data);
         Environment.SetEnvironmentVariable("GAME_DATA", Data);
         if (save != null) File.WriteAllText(Path.Combine(Data, "save.sav"), save);
@@ -38,6 +38,10 @@ public class GameRun
     public string Log { get { return Out.ToString(); } }
 
     public static T Find<T>(string name) { return Engine.FindObject(name).GetComponent<T>(); }
+
+    public static string Text(string name) { return Find<TMPro.TextMeshPro>(name).text; }
+
+    public bool Shows(string line) { return ("\n" + Screen() + "\n").Contains("\n  " + line + "\n"); }
 
     /// <summary>A save with one player, as Main.Save writes it.</summary>
     public static string SaveWith(Action<SaveData> change = null)

@@ -16,4 +16,22 @@ public class StartTests
         Assert.Contains("scene: publishersplash\nscene: splash\nscene: mainmenu\n", run.Log.Replace("\r", ""));
         Assert.Contains("  btCancel: button\n", run.Screen() + "\n");
     }
+
+    [Fact]
+    public void KeyEndsThePublisherSplashOnceShownASecond()
+    {
+        new GameRun().Do("wait 0.5", "key Space", "wait 3.2");
+        Assert.Equal("publishersplash", UnityEngine.Application.loadedLevelName);
+        new GameRun().Do("wait 2.5", "key Space", "wait 1.3");
+        Assert.Equal("splash", UnityEngine.Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void WelcomeFollowsTheSavedLanguage()
+    {
+        var run = new GameRun("mainmenu", GameRun.SaveWith(d => d.GameLanguage = "Portuguese (Brazil)")).Do("wait 3");
+        Assert.True(run.Shows("edWelcome: Bem-vindo, Ann!"));
+        run = new GameRun("mainmenu", GameRun.SaveWith()).Do("wait 3");
+        Assert.True(run.Shows("edWelcome: Welcome, Ann!"));
+    }
 }
