@@ -19,6 +19,8 @@ public class GameRun
         Engine.Reset();
         Utils.ModalDialogs.Clear();
         CardBoard.TestingFromEditor = false;
+        Loading.LasttLevelLoaded = "mainmenu";
+        LevelButton.ActiveLevelButton = null;
         Data = data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Data);
         Environment.SetEnvironmentVariable("GAME_DATA", Data);
