@@ -42,6 +42,7 @@ public static class Splashes
     [Scene("musicsfx")]
     public static void MusicSfx()
     {
+        Build.CameraAndUI();
         var audio = Build.Obj("MasterAudio").AddComponent<MasterAudio>();
         audio.playlists.Add("Snow");
     }

@@ -78,4 +78,28 @@ public class CutsceneTests
         run.Do("wait 4", "click btSkip", "wait 4");
         Assert.Equal("level", Application.loadedLevelName);
     }
+
+    [Fact]
+    public void TheLoadingScreenFadesCyclesFillsBlocksAndTheSnowFollows()
+    {
+        var run = new GameRun("publishersplash", GameRun.SaveWith()).Do("wait 20");
+        var snow = Object.FindObjectOfType<SnowCamera>().Snow;
+        Assert.True(snow.activeSelf);
+        run.Do("click Play", "wait 0.5");
+        var loading = Loading.instance;
+        Assert.InRange(loading.BackGround.color.a, 0.1f, 0.9f);
+        Assert.True(Main.main.BlockedUITickCount > 0);
+        var dots = new System.Collections.Generic.HashSet<int>();
+        for (int i = 0; i < 30; i++) { Engine.Frame(); dots.Add(loading.label.maxVisibleCharacters); }
+        Assert.Equal(4, dots.Count);
+        float width = loading.FillBarr.dimensions.x;
+        run.Do("wait 0.5");
+        Assert.True(loading.FillBarr.dimensions.x > width);
+        Assert.True(snow.activeSelf);
+        run.Do("wait 4");
+        Assert.Equal("intro", Application.loadedLevelName);
+        Assert.False(loading.gameObject.activeSelf);
+        Assert.False(snow.activeSelf);
+        Assert.True(Main.main.BlockedUITickCount <= 0);
+    }
 }

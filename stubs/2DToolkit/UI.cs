@@ -9,7 +9,12 @@ public class tk2dUIManager : MonoBehaviour
     public static tk2dUIManager Instance;
     tk2dUIItem pressed;
 
-    void Awake() { Instance = this; }
+    /// <summary>One manager at a time: a later one, such as an additive scene's, removes itself.</summary>
+    void Awake()
+    {
+        if (Instance != null && Instance != this) { Destroy(this); return; }
+        Instance = this;
+    }
 
     internal static tk2dUIItem ItemUnderMouse()
     {
