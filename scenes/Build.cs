@@ -117,4 +117,25 @@ public static class Build
         g.SetActive(false);
         return d;
     }
+
+    /// <summary>A full-screen black sprite that fades in and out.</summary>
+    public static SpriteFadeInOut Black(GameObject parent)
+    {
+        var black = Sprite("Black", parent, "black", 0, 0, -50);
+        black.scale = new Vector3(1920, 1080, 1);
+        return black.gameObject.AddComponent<SpriteFadeInOut>();
+    }
+
+    /// <summary>The card board with its table, deck, discard pile, power-up row and background.</summary>
+    public static CardBoard Board(bool editorMode)
+    {
+        var board = Obj("CardBoard").AddComponent<CardBoard>();
+        board.EditorMode = editorMode;
+        board.BackgroundGameObject = Obj("Background");
+        board.MesaGameObject = Obj("Mesa");
+        board.DeckGameObject = Obj("Deck", null, -250, -390);
+        board.DeckViradoGameObject = Obj("DeckVirado", null, -50, -390);
+        board.DeckPowerUpsGameObject = Obj("DeckPowerUps", null, 150, -390);
+        return board;
+    }
 }

@@ -4,13 +4,6 @@ using UnityEngine;
 
 public static class Cutscenes
 {
-    static SpriteFadeInOut Black(GameObject parent)
-    {
-        var black = Build.Sprite("Black", parent, "black", 0, 0, -50);
-        black.scale = new Vector3(1920, 1080, 1);
-        return black.gameObject.AddComponent<SpriteFadeInOut>();
-    }
-
     static TextMeshPro Label(string name, GameObject parent, string text)
     {
         var label = Build.Text(name, parent, text, 0, -400, -10);
@@ -38,7 +31,7 @@ public static class Cutscenes
         intro.sp4Intro1_2 = Picture("sp4", intro.Intro1_2);
         intro.labelIntro1_1 = Label("labelIntro1_1", g, "Long ago, the kingdom of the north lived in peace among its snowy hills.");
         intro.labelIntro1_2 = Label("labelIntro1_2", g, "Then the cards were scattered, and only a patient player can gather them again.");
-        intro.Black = Black(g);
+        intro.Black = Build.Black(g);
         intro.btSkip = Skip(g);
     }
 
@@ -57,7 +50,7 @@ public static class Cutscenes
         var cutscene = g.AddComponent<Cutscene_Conflict>();
         cutscene.Intro1_1 = Build.Sprite("Intro1_1", g, picture).gameObject;
         cutscene.labelIntro1_1 = Label("labelIntro1_1", g, text);
-        cutscene.Black = Black(g);
+        cutscene.Black = Build.Black(g);
         cutscene.btSkip = Skip(g);
         cutscene.NextScene = next;
     }

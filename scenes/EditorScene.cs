@@ -12,13 +12,7 @@ public static class EditorScene
         Build.MainObject();
         Build.CameraAndUI();
 
-        var board = Build.Obj("CardBoard").AddComponent<CardBoard>();
-        board.EditorMode = true;
-        board.BackgroundGameObject = Build.Obj("Background", null, 0, 0, 0);
-        board.MesaGameObject = Build.Obj("Mesa");
-        board.DeckGameObject = Build.Obj("Deck", null, -250, -390);
-        board.DeckViradoGameObject = Build.Obj("DeckVirado", null, -50, -390);
-        board.DeckPowerUpsGameObject = Build.Obj("DeckPowerUps", null, 150, -390);
+        var board = Build.Board(true);
 
         var g = Build.Obj("LevelEditor");
         var editor = g.AddComponent<LevelEditor>();

@@ -14,12 +14,7 @@ public static class LevelScene
         Build.MainObject();
         Build.CameraAndUI();
 
-        var board = Build.Obj("CardBoard").AddComponent<CardBoard>();
-        board.BackgroundGameObject = Build.Obj("Background", null, 0, 0, 0);
-        board.MesaGameObject = Build.Obj("Mesa");
-        board.DeckGameObject = Build.Obj("Deck", null, -250, -390);
-        board.DeckViradoGameObject = Build.Obj("DeckVirado", null, -50, -390);
-        board.DeckPowerUpsGameObject = Build.Obj("DeckPowerUps", null, 150, -390);
+        Build.Board(false);
 
         var g = Build.Obj("Level");
         var level = g.AddComponent<Level>();

@@ -17,8 +17,7 @@ public static class MainMenuScene
 
         var g = Build.Obj("MainMenu");
         var menu = g.AddComponent<MainMenu>();
-        var black = Build.Sprite("Black", g, "black", 0, 0, -50);
-        menu.Black = black.gameObject.AddComponent<SpriteFadeInOut>();
+        menu.Black = Build.Black(g);
         menu.GameLogo = Build.Sprite("GameLogo", g, "logo", 0, 300).gameObject;
         menu.edWelcome = Build.Text("edWelcome", g, "", 0, 150);
 

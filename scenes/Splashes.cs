@@ -4,20 +4,13 @@ using UnityEngine;
 
 public static class Splashes
 {
-    static SpriteFadeInOut Black(GameObject parent)
-    {
-        var black = Build.Sprite("Black", parent, "black", 0, 0, -50);
-        black.scale = new Vector3(1920, 1080, 1);
-        return black.gameObject.AddComponent<SpriteFadeInOut>();
-    }
-
     [Scene("publishersplash")]
     public static void PublisherSplash()
     {
         Build.CameraAndUI();
         var g = Build.Obj("PublisherSplash");
         var splash = g.AddComponent<PublisherSplash>();
-        splash.Black = Black(g);
+        splash.Black = Build.Black(g);
         splash.SplashSprites = Build.Obj("SplashSprites", g).AddComponent<SpriteRenderer>();
         splash.Splash1 = new Sprite("Splash1");
 
@@ -36,7 +29,7 @@ public static class Splashes
         var splash = g.AddComponent<Splash>();
         splash.Logo = Build.Obj("Logo", g).AddComponent<SpriteRenderer>();
         splash.Logo.sprite = new Sprite("logo");
-        splash.Black = Black(g);
+        splash.Black = Build.Black(g);
     }
 
     [Scene("musicsfx")]
