@@ -164,6 +164,7 @@ public static class LevelScene
         var anim = Build.Obj("ObstacleSpriteAnimation", g, 0, 0, -2);
         Build.Sprite(anim, "");
         card.ObstacleSpriteAnimation = anim.AddComponent<tk2dSpriteAnimator>();
+        card.ObstacleSpriteAnimation.clips = new[] { new tk2dSpriteAnimationClip { name = "iceform" }, new tk2dSpriteAnimationClip { name = "rockform" } };
         card.Glow = Build.Sprite("Glow", g, "glow", 0, 0, 1).gameObject;
         card.LabelZ = Build.Text("LabelZ", g, "", -30, 50, -3);
         card.LabelFixedCard = Build.Text("LabelFixedCard", g, "F", 30, 50, -3);

@@ -37,22 +37,25 @@ public class tk2dRadialSprite : tk2dBaseSprite
     public void SetValue(float v) { Value = v; }
 }
 
+[Serializable]
 public class tk2dSpriteAnimationClip
 {
     public string name;
+    public float length = 0.5f;
 }
 
-/// <summary>Plays a clip for clipLength seconds, showing the clip's name, then calls AnimationCompleted.</summary>
+/// <summary>Plays one of its clips, showing the clip's name, then calls AnimationCompleted.</summary>
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-    public float clipLength = 0.5f;
+    public tk2dSpriteAnimationClip[] clips = new tk2dSpriteAnimationClip[0];
     public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
     tk2dSpriteAnimationClip playing;
     float playTime;
 
     public void Play(string clip)
     {
-        playing = new tk2dSpriteAnimationClip { name = clip };
+        playing = Array.Find(clips, c => c.name == clip);
+        if (playing == null) { Debug.LogWarning("Unable to find clip named '" + clip + "'"); return; }
         playTime = 0;
         var sprite = GetComponent<tk2dBaseSprite>();
         if (sprite != null) sprite.SetSprite(clip);
@@ -64,7 +67,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
     {
         if (playing == null) return;
         playTime += Time.deltaTime;
-        if (playTime < clipLength) return;
+        if (playTime < playing.length) return;
         var clip = playing;
         playing = null;
         if (AnimationCompleted != null) AnimationCompleted(this, clip);
