@@ -141,9 +141,8 @@ namespace UnityEngine
         internal static void ActiveChanged(GameObject g, bool nowActive)
         {
             if (g.isAsset || Building) return;
-            foreach (var o in g.Subtree(true).ToList())
+            foreach (var o in Affected(g).ToList())
             {
-                if (!o.activeSelfValue) continue;
                 foreach (var c in o.components.ToList())
                 {
                     if (c.destroyed) continue;
@@ -160,6 +159,15 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        /// <summary>The object and the descendants whose own active flags let the change reach them.</summary>
+        static IEnumerable<GameObject> Affected(GameObject g)
+        {
+            yield return g;
+            foreach (var ch in g.transform.children.ToList())
+                if (ch.go.activeSelfValue)
+                    foreach (var o in Affected(ch.go)) yield return o;
         }
 
         internal static bool Runs(Component c) { return !c.destroyed && c.awoken && c.IsEnabled && c.go.activeInHierarchy && !c.go.isAsset; }
