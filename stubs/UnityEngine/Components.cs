@@ -49,7 +49,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger = true;
     }
 
     public class BoxCollider : Collider
@@ -80,8 +79,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public bool orthographic = true;
-
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
             var c = transform.position;
@@ -111,7 +108,6 @@ namespace UnityEngine
         float playTime = -1;
 
         public void SetBool(string n, bool v) { bools[n] = v; if (v && playTime < 0) playTime = 0; }
-        public bool GetBool(string n) { bool v; return bools.TryGetValue(n, out v) && v; }
 
         /// <summary>As in Unity, a deactivated animator goes back to its first state.</summary>
         void OnDisable()

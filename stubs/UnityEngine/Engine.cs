@@ -47,7 +47,6 @@ namespace UnityEngine
         static Collider mouseOver;
         static float fixedAccumulator;
         internal static bool Building, BuildingAsset;
-        public static event Action FrameEnded;
 
         public static void Print(string line) { Output.WriteLine(line); }
 
@@ -90,7 +89,6 @@ namespace UnityEngine
             }
             Print("scene: " + name);
             Building = true;
-            int from = pendingWake.Count;
             try { builder.Invoke(null, null); }
             finally { Building = false; }
             var wake = pendingWake.ToList();
@@ -356,7 +354,7 @@ namespace UnityEngine
 
         // ---- scenes ----
 
-        internal static AsyncOperation QueueLoad(string name, bool additive, bool async)
+        internal static AsyncOperation QueueLoad(string name, bool additive)
         {
             var op = new AsyncOperation { scene = name, additive = additive, allowFrame = frame };
             loads.Add(op);
@@ -416,7 +414,6 @@ namespace UnityEngine
                 DestroyNow(d.Key);
             }
             all.RemoveAll(c => c.destroyed);
-            FrameEnded?.Invoke();
         }
 
         static void Each(string method)

@@ -30,9 +30,9 @@ namespace UnityEngine
         /// <summary>A folder that holds nothing.</summary>
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
-        public static void LoadLevel(string name) { Engine.QueueLoad(name, false, false); }
-        public static void LoadLevelAdditive(string name) { Engine.QueueLoad(name, true, false); }
-        public static AsyncOperation LoadLevelAsync(string name) { return Engine.QueueLoad(name, false, true); }
+        public static void LoadLevel(string name) { Engine.QueueLoad(name, false); }
+        public static void LoadLevelAdditive(string name) { Engine.QueueLoad(name, true); }
+        public static AsyncOperation LoadLevelAsync(string name) { return Engine.QueueLoad(name, false); }
         public static void OpenURL(string url) { Engine.Print("url: " + url); }
         public static void Quit() { Engine.Print("quit"); Engine.QuitRequested = true; }
     }
@@ -43,7 +43,6 @@ namespace UnityEngine
         public static float timeScale = 1;
         public static float fixedDeltaTime = 0.02f;
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : delta; } }
-        public static int frameCount { get { return Engine.frame; } }
         static float delta;
         internal static bool inFixedStep;
         internal static float NextDelta { get { return timeScale / 60f; } }
