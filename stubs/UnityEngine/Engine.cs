@@ -93,7 +93,13 @@ namespace UnityEngine
             finally { Building = false; }
             var wake = pendingWake.ToList();
             pendingWake.Clear();
-            foreach (var c in wake)
+            WakeAll(wake);
+        }
+
+        /// <summary>Wakes, in order, the components that are still asleep and on active objects.</summary>
+        static void WakeAll(List<Component> components)
+        {
+            foreach (var c in components)
                 if (!c.awoken && !c.destroyed && c.go.activeInHierarchy) Wake(c);
         }
 
@@ -103,9 +109,7 @@ namespace UnityEngine
             if (prefabs.TryGetValue(path, out p)) return p;
             MethodInfo m;
             if (!prefabBuilders.TryGetValue(path, out m)) return null;
-            BuildingAsset = true;
-            try { p = (GameObject)m.Invoke(null, null); }
-            finally { BuildingAsset = false; }
+            p = Asset(() => (GameObject)m.Invoke(null, null));
             prefabs[path] = p;
             return p;
         }
@@ -319,13 +323,8 @@ namespace UnityEngine
             }
             finally { Building = building; }
             var wake = map.Values.OfType<Component>().OrderBy(c => c.id).ToList();
-            pendingWake.RemoveAll(wake.Contains);
             if (Building) pendingWake.AddRange(wake);
-            else
-            {
-                foreach (var c in wake)
-                    if (!c.awoken && !c.destroyed && c.go.activeInHierarchy) Wake(c);
-            }
+            else WakeAll(wake);
             return original is GameObject ? copy : map[original];
         }
 
@@ -366,7 +365,7 @@ namespace UnityEngine
         /// <summary>True when the next frame runs exactly one fixed step.</summary>
         public static bool NextFrameHasOneFixedStep()
         {
-            float acc = fixedAccumulator + Time.NextDelta;
+            float acc = fixedAccumulator + Time.NextDelta + 1e-6f;
             return acc >= Time.fixedDeltaTime && acc < 2 * Time.fixedDeltaTime;
         }
 
