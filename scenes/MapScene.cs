@@ -5,7 +5,9 @@ using UnityEngine;
 
 public static class MapScene
 {
-    static readonly int[] ChapterSizes = { 3, 6, 4, 5 };
+    // Levels per chapter, in turn. Files 67 and 95, whose cutscenes MapStory plays, come third in
+    // chapters 15 and 21, before either chapter can reach the 7 stars that open the next one.
+    static readonly int[] ChapterSizes = { 3, 4, 5, 6, 5 };
     static readonly BoosterType[] Boosters = { BoosterType.Shovel, BoosterType.Magnet, BoosterType.MagicBean, BoosterType.Lens, BoosterType.ExtraCards };
     static readonly int[] Prices = { 300, 400, 500, 350, 250 };
 
@@ -28,7 +30,7 @@ public static class MapScene
         for (int c = 1; c <= 30; c++)
         {
             var levels = new List<int>();
-            for (int i = 0; i < ChapterSizes[(c - 1) % 4]; i++) levels.Add(file++);
+            for (int i = 0; i < ChapterSizes[(c - 1) % ChapterSizes.Length]; i++) levels.Add(file++);
             Chapter(chapters, c, levels);
         }
 
@@ -80,7 +82,8 @@ public static class MapScene
         var d = map.formPlay = Build.Dialog("formPlay");
         var play = d.AddComponent<MapPlay>();
         map.labelPlayChapter = Build.Text("labelPlayChapter", d, "", 0, 250, -1);
-        play.ChapterStars = Build.Text("ChapterStars", Build.Sprite("StarPanel", d, "star_panel", 0, -120, -1).gameObject, "", 0, 0, -1);
+        var stars = Build.Obj("Stars", d, 0, -120, -1);
+        play.ChapterStars = Build.Text("ChapterStars", Build.Sprite("StarPanel", stars, "star_panel").gameObject, "", 0, 0, -1);
         play.ChapterCompleted = Build.Sprite("ChapterCompleted", d, "chapter_completed", 0, -120, -1).gameObject;
         play.btPlay = Build.Button("btPlay", d, target, "PlayActiveLevel", 0, -220).gameObject;
         Build.Button("ClosePlay", d, target, "ClosePlay", 350, 250, 60);

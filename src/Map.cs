@@ -55,12 +55,14 @@ public class Map : MonoBehaviour {
         labelChapter.gameObject.SetActive(!Main.main.player.SaveData.StoryDialogs.Cutscene_Ending);
         labelChapter.SetText(I2.Loc.LocalizationManager.GetTermTranslation("chapter"), Main.main.player.SaveData.ActiveChapter);
         // Passing chapter 30 means the game is finished. The ending flag is set and saved before
-        // the load, so the next step does not trigger it again.
+        // the load, so the next step does not trigger it again; Saindo keeps MapStory's
+        // "gamecompleted" line for the map after the cutscene.
         if (Main.main.player.SaveData.ActiveChapter > 30 && !Main.main.player.SaveData.StoryDialogs.Cutscene_Ending) {
             Main.main.player.SaveData.ActiveChapter = 30;
             Main.main.player.SaveData.Chapter(30).Completed = true;
             Main.main.player.SaveData.StoryDialogs.Cutscene_Ending = true;
             Main.main.Save();
+            Saindo = true;
             Loading.instance.LoadLevel("cutscene_end", LoadingStyle.ScreenLoading);
         }
     }

@@ -3,14 +3,22 @@ using Xunit;
 
 public class CutsceneTests
 {
+    /// <summary>The levels before the active one won with 3 stars, every story line and tutorial seen.</summary>
     static string SaveAt(int chapter, int level, int file)
     {
         return GameRun.SaveWith(d =>
         {
             var p = d.playerList[0].SaveData;
             p.ActiveChapter = chapter; p.ActiveLevel = level; p.ActiveLevelFileName = file;
-            for (int c = 1; c <= chapter && c <= 30; c++) p.Chapter(c).Unlocked = true;
-            p.StoryDialogs.intro = true;
+            for (int c = 1; c <= chapter; c++) p.Chapter(c).Unlocked = true;
+            for (int i = 1; i < level; i++)
+            {
+                var lp = p.Chapter(chapter).Level(i);
+                lp.Completed = true; lp.Locked = false; lp.Stars = 3;
+            }
+            p.Chapter(chapter).Level(level).NeedShowUnlockedAnimation = true;
+            foreach (var f in typeof(StoryDialogs).GetFields())
+                if (!f.Name.StartsWith("Cutscene") && f.Name != "GameCompleted") f.SetValue(p.StoryDialogs, true);
         });
     }
 
@@ -35,29 +43,36 @@ public class CutsceneTests
     }
 
     [Fact]
-    public void LevelFile67PlaysTheConflictThenThatLevel()
+    public void LevelFile67PlaysTheConflictThenThatLevelInItsOwnChapter()
     {
-        var run = new GameRun("map", SaveAt(15, 4, 67)).Do("wait 4");
+        // Chapter 15 holds files 65 to 69; its first two won give 6 of the 7 stars chapter 16 asks.
+        var run = new GameRun("map", SaveAt(15, 3, 66)).Do("wait 4");
         Assert.Equal("cutscene_conflict", Application.loadedLevelName);
         Assert.Equal("level", Object.FindObjectOfType<Cutscene_Conflict>().NextScene);
         run.Do("wait 18");
         Assert.Equal("level", Application.loadedLevelName);
-        Assert.Equal("Chapter 15 - Level 4", GameRun.Text("lbLevel"));
+        Assert.Equal(67, Main.main.player.SaveData.ActiveLevelFileName);
+        Assert.Equal("Chapter 15 - Level 3", GameRun.Text("lbLevel"));
     }
 
     [Fact]
     public void LevelFile95PlaysTheMiddleCutscene()
     {
-        new GameRun("map", SaveAt(22, 2, 95)).Do("wait 4");
+        new GameRun("map", SaveAt(21, 3, 94)).Do("wait 4");
         Assert.Equal("cutscene_middle", Application.loadedLevelName);
         Assert.True(Main.main.player.SaveData.StoryDialogs.Cutscene_Middle);
     }
 
     [Fact]
-    public void PastChapter30TheEndPlaysThenTheGameIsCompleted()
+    public void Chapter30PlaysToTheEndThenTheGameIsCompleted()
     {
-        var run = new GameRun("map", SaveAt(31, 1, 135)).Do("wait 4");
+        // Chapter 30's last level is file 138, not shipped: its empty table is won at once.
+        var run = new GameRun("map", SaveAt(30, 5, 137)).Do("wait 4");
+        Assert.True(Map.instance.formPlay.activeSelf);
+        Assert.DoesNotContain("ChapterStars", run.Screen());
+        run.Do("click btPlay", "wait 17", "click btContinue", "wait 9");
         Assert.Equal("cutscene_end", Application.loadedLevelName);
+        Assert.False(Main.main.player.SaveData.StoryDialogs.GameCompleted);
         Assert.Equal("map", Object.FindObjectOfType<Cutscene_Conflict>().NextScene);
         run.Do("click btSkip", "wait 6");
         Assert.Equal("map", Application.loadedLevelName);
