@@ -17,9 +17,10 @@ public class formDeletePlayer : MonoBehaviour
     public void DeletePlayerOk(tk2dUIItem clickedUIItem)
     {
         int index = MainMenu_Players.instance.listPlayers.SelectedIndex;
-        // If the active player is deleted, the index drops by one, which is -1 when the first
-        // player is removed.
-        if (Main.main.SaveData.ActivePlayerIndex == index)
+        // The active index follows the active player: it drops by one when a player before it is
+        // deleted, and when the active player is deleted the one before it becomes active, or the
+        // new first one when the first player is removed.
+        if (index < Main.main.SaveData.ActivePlayerIndex || (index == Main.main.SaveData.ActivePlayerIndex && index > 0))
             Main.main.SaveData.ActivePlayerIndex--;
         // Removing a profile shifts later profiles down one slot, and the list is then rebuilt.
         Main.main.SaveData.playerList.RemoveAt(index);

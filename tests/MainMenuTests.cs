@@ -67,11 +67,20 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void DeletingTheActiveFirstProfileLeavesNoneActive()
+    public void DeletingAProfileKeepsTheActiveOneActive()
     {
-        var run = Players(2).Do("click Delete", "wait 0.5", "click DeletePlayerOk", "wait 0.5");
-        Assert.Equal(-1, Main.main.SaveData.ActivePlayerIndex);
-        Assert.Equal("P2", Main.main.SaveData.playerList[0].SaveData.Name);
+        // The active first profile: the new first one becomes active, and Play starts its game.
+        var run = Players(2).Do("click Player1", "click Delete", "wait 0.5", "click DeletePlayerOk", "wait 0.5",
+            "click formPlayers/CloseDialog", "wait 0.5", "click Play", "wait 6");
+        Assert.Equal("intro", Application.loadedLevelName);
+        Assert.Equal("P2", Main.main.player.SaveData.Name);
+        Assert.Contains("\"ActivePlayerIndex\":0", File.ReadAllText(Path.Combine(run.Data, "save.sav")));
+
+        // A profile before the active one: the index follows the active profile down.
+        run = Players(3).Do("click Player3", "click Ok", "wait 0.5", "click ChangePlayer", "wait 0.5",
+            "click Player1", "click Delete", "wait 0.5", "click DeletePlayerOk", "wait 0.5");
+        Assert.Equal(1, Main.main.SaveData.ActivePlayerIndex);
+        Assert.Equal("P3", Main.main.player.SaveData.Name);
     }
 
     [Fact]
