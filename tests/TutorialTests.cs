@@ -29,6 +29,24 @@ public class TutorialTests
     }
 
     [Fact]
+    public void Level1FromTheMapPlaysSixInARowAndTheComboTutorialOpens()
+    {
+        var run = new GameRun("map", GameRun.SaveWith(d => d.playerList[0].SaveData.StoryDialogs.intro = d.playerList[0].SaveData.StoryDialogs.story1 = true))
+            .Do("wait 2", "click Chapter1", "wait 0.5", "click Levels3/Level1", "wait 9", "click formDialog", "wait 1");
+        Assert.Equal(5, Board.CartaDeckVirado().CardNumber);
+        // The 4, 5, 6 and 7 below, then the 6 and 7 above them that those free.
+        foreach (var (x, y) in new[] { (-225, 150), (225, 150), (75, 150), (-75, 150), (-300, 250), (-150, 250) })
+        {
+            var p = Engine.ScreenPointOf(Board.Mesa.Find(c => c.transform.position.x == x && c.transform.position.y == y).gameObject);
+            run.Do("mouse " + p.x + " " + p.y, "down 0", "wait 0.1", "up 0", "wait 1");
+        }
+        Assert.Equal(6, Board.Stats.CardsCombo);
+        run.Do("wait 1");
+        Assert.True(Flags.tutorial2);
+        Assert.Equal("Six cards in a row make a combo!", Said);
+    }
+
+    [Fact]
     public void TheHelpToggleTurnsHelpOffAndNoTutorialOpensThen()
     {
         var run = Shipped(1).Do("wait 6", "click btShowHelp", "wait 0.1");
