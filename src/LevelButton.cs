@@ -82,6 +82,8 @@ public class LevelButton : MonoBehaviour
             Locked.GetComponent<Animator>().SetBool("Play", true);
             LevelProgress.NeedShowUnlockedAnimation = false;
             MasterAudio.PlaySound("sfx-unlocklevel");
+            // Other unlocks wait until this cover's one-second animation has called HideCover.
+            Main.main.SetBlockedUITickCount(1f);
 
             // The level just unlocked becomes the active one, so it is the one highlighted.
             Main.main.player.SaveData.ActiveLevel = Level;

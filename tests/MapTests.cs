@@ -64,6 +64,20 @@ public class MapTests
     }
 
     [Fact]
+    public void TwoLevelsWaitingToUnlockBothEndUnlocked()
+    {
+        OnMap(p =>
+        {
+            Won(p, 1, 3);
+            p.ActiveLevel = 2;
+            p.Chapter(1).Level(2).NeedShowUnlockedAnimation = p.Chapter(1).Level(3).NeedShowUnlockedAnimation = true;
+        }, 4.5f);
+        Assert.False(Main.main.player.SaveData.Chapter(1).Level(2).Locked);
+        Assert.False(Main.main.player.SaveData.Chapter(1).Level(3).Locked);
+        Assert.Equal(3, Main.main.player.SaveData.ActiveLevel);
+    }
+
+    [Fact]
     public void LockedChapterAsksToCompleteThePreviousOne()
     {
         var run = OnMap().Do("click Chapter3", "wait 2");
