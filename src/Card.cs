@@ -406,7 +406,7 @@ public class Card : MonoBehaviour
 		{
 			// Skipped while a tween runs on this card, so the hover lift does not fight a move
 			// animation.
-			if (!DOTween.IsTweening(this))
+			if (!DOTween.IsTweening(transform))
 			{
                 if (CardBoard.instance.FocusedCard == this)
 				{

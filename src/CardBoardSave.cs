@@ -122,18 +122,23 @@ public class CardBoardSave
         foreach(Card _card in listaCartas) {
             if (_card.Info.CardType == CardType.normal && !_card.Info.FixedCard && _card.Info.Obstacle == string.Empty && _card.CardNumber != -1){
                 Card _cardReplace = null;
+                // A partner must be a free normal card other than this one; a card whose chosen
+                // pool holds none keeps its values.
+                Predicate<Card> partner = c => c.CardNumber != -1 && c.Info.CardType == CardType.normal && !c.Info.FixedCard && c.Info.Obstacle == string.Empty && c != _card;
                 // Roughly half the time, or always when the table pool has one card or fewer, the
                 // partner is taken from the deck. Range(0,100) gives 0..99, so <= 50 covers 51
                 // values.
                 if (UnityEngine.Random.Range(0,100) <= 50 || listaCartasMesa.Count <= 1){
+                    if (!CardBoard.instance.Deck.Exists(partner)) continue;
                     // Retries random picks until an eligible partner other than the card itself
-                    // turns up; if the deck holds no such card this loop does not end.
-                    while(_cardReplace == null || _cardReplace.CardNumber == -1 || _cardReplace.Info.CardType != CardType.normal || _cardReplace.Info.FixedCard || _cardReplace.Info.Obstacle != string.Empty || _cardReplace == _card){
+                    // turns up.
+                    while(_cardReplace == null || !partner(_cardReplace)){
                         _cardReplace = CardBoard.instance.Deck[UnityEngine.Random.Range(0,CardBoard.instance.Deck.Count)];
                     }
                 }
                 else{
-                    while(_cardReplace == null || _cardReplace.CardNumber == -1 || _cardReplace.Info.CardType != CardType.normal || _cardReplace.Info.FixedCard || _cardReplace.Info.Obstacle != string.Empty  || _cardReplace == _card){
+                    if (!listaCartasMesa.Exists(partner)) continue;
+                    while(_cardReplace == null || !partner(_cardReplace)){
                         _cardReplace = listaCartasMesa[UnityEngine.Random.Range(0,listaCartasMesa.Count)];
                     }
                 }
@@ -164,8 +169,9 @@ public class CardBoardSave
         }
         SelectionArea.instance.CardsInSelection.Clear();
         foreach(CardSave cardSave in Mesa) {
-            // Takes the last deck card each time; with fewer deck cards than saved entries, the
-            // index becomes -1 and throws.
+            // Takes the last deck card each time; once the deck is empty the remaining entries are
+            // left out.
+            if (CardBoard.instance.Deck.Count == 0) break;
             Card _card = CardBoard.instance.Deck[CardBoard.instance.Deck.Count-1];
             CardBoard.instance.Mesa.Add(_card);
             CardBoard.instance.Deck.Remove(_card);

@@ -78,7 +78,7 @@ public class ChapterButton : MonoBehaviour
             if (ChapterProgress.Unlocked)
             {
                 // ActiveLevel is 1-based; e.g. ActiveLevel 3 picks Levels[2] as the level file.
-                if (Main.main.player.SaveData.ActiveLevel - 1 > 0)
+                if (Main.main.player.SaveData.ActiveLevel - 1 >= 0)
                     Main.main.player.SaveData.ActiveLevelFileName =
                         Levels[Main.main.player.SaveData.ActiveLevel - 1];
             }
@@ -187,7 +187,7 @@ public class ChapterButton : MonoBehaviour
                 Locked.transform.DOShakeScale(0.2f, 0.2f).SetDelay(delay);
                 Locked.transform.DOShakeRotation(5, 0.2f).SetDelay(delay);
 
-                MasterAudio.PlaySound("sfx-unlock", delay, null, delay);
+                MasterAudio.PlaySound("sfx-unlock", 1, null, delay);
                 Invoke("Unlock", delay);
 
                 delay += 0.5f;
@@ -197,12 +197,12 @@ public class ChapterButton : MonoBehaviour
                     .OnComplete(() =>
                     {
                         // The chapter becomes unlocked only when the lock's shrink-out tween
-                        // finishes, 0.7 s after the final delay value.
+                        // finishes, 0.9 s after the final delay value.
                         ChapterProgress.Unlocked = true;
                     });
 
-                // Input stays blocked until just after that final tween ends.
-                Main.main.SetBlockedUITickCount(delay + 0.7f);
+                // Input stays blocked until that final tween ends.
+                Main.main.SetBlockedUITickCount(delay + 0.9f);
             }
         }
 

@@ -37,13 +37,17 @@ public class Hammer : MonoBehaviour {
 	}
 
 	void Animate(Vector3 _position){
-		// Only a rock at full strength is targeted; with none on the table RockCard keeps its
-		// previous value or stays null.
+		// Only a rock at full strength is targeted; with none on the table the hammer leaves at once.
+		RockCard = null;
 		foreach(Card card in CardBoard.instance.Mesa){
 			if(card.Obstacle == "rock_2"){
 				RockCard = card;
 				break;
 			}
+		}
+		if (RockCard == null){
+			Despawn();
+			return;
 		}
 		// Every delay below is scaled by this factor, so hits, sounds and obstacle changes stay in
 		// step; for example, the first hit lands at 1.5 * 0.5 = 0.75 s.

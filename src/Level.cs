@@ -128,7 +128,8 @@ public class Level : MonoBehaviour {
 				MasterAudio.PlaySound("sfx-pop");
 			}
 
-			if(btEndTurn.activeSelf == true && CardBoard.instance.Deck.Count > 0){
+			// Started once: the button stays active until its shrink tween ends.
+			if(btEndTurn.activeSelf == true && CardBoard.instance.Deck.Count > 0 && !DOTween.IsTweening(btEndTurn.transform)){
 				btEndTurn.gameObject.transform.DOScale(Vector3.zero, 0.2f).SetEase(Ease.OutSine).OnComplete(() => btEndTurn.gameObject.SetActive(false));
 				MasterAudio.PlaySound("sfx-pop");
 			}

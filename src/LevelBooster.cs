@@ -129,8 +129,13 @@ public class LevelBooster : MonoBehaviour
                 {
                     if (card.Obstacle != "hammer") continue;
 
+                    // Locked out while the magnet wobbles and lifts the card, so a second tap does
+                    // not spend another magnet on the same hammer.
+                    CannotUseTick = 3.4f;
                     Level.instance.MagnetUsing.transform.position = transform.position;
                     Level.instance.MagnetUsing.gameObject.SetActive(true);
+                    // Opaque again after the previous use's fade-out.
+                    Level.instance.MagnetUsing.GetComponent<tk2dSprite>().color = Color.white;
                     Level.instance.MagnetUsing.transform.DOMove(
                         new Vector3(card.transform.position.x + 27f, card.transform.position.y + 67f,
                             card.transform.position.z), 0.3f);

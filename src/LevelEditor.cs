@@ -95,6 +95,8 @@ public class LevelEditor : MonoBehaviour
 					Destroy(CardBoard.instance.BackgroundGameObject.transform.GetChild(0).gameObject);
 				}
 				GameObject board = (GameObject)Instantiate (Resources.Load("Prefabs/Backgrounds/bk"+CardBoard.instance.Background));	
+				// Named without the copy's "(Clone)" suffix so the check above matches it.
+				board.name = "bk"+CardBoard.instance.Background;
 				board.transform.parent = CardBoard.instance.BackgroundGameObject.transform;
 			}
 		}
@@ -541,10 +543,10 @@ public class LevelEditor : MonoBehaviour
 		labelMessage.gameObject.SetActive(true);
 		labelMessage.text = _text;
 
-		// Resets scale and finishes any running tween so a repeated message shows at full size
+		// Finishes any running tween, then resets scale, so a repeated message shows at full size
 		// before shrinking.
-		labelMessage.transform.localScale = Vector3.one;
 		labelMessage.transform.DOComplete();
+		labelMessage.transform.localScale = Vector3.one;
 		labelMessage.transform.DOScale(Vector3.zero,0.5f).SetEase(Ease.OutExpo).SetDelay(0.4f);
 	}
 

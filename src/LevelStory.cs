@@ -161,6 +161,8 @@ public class LevelStory : MonoBehaviour
         var val = NextDialogs[0];
         NextDialogs.Remove(val);
         formDialog.SetText(LocalizationManager.GetTermTranslation(val.Text), 0, val.Person);
+        // The queued dialog gets its own two seconds before a tap can dismiss it.
+        PlayingTime = 0;
     }
 
     public void ShowHelp(tk2dUIToggleButton button)

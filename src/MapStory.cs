@@ -74,12 +74,13 @@ public class MapStory : MonoBehaviour {
 
         #region Chapter1
         // Every block that follows sets its flag before showing its text, so each line is shown
-        // only once. Several blocks can qualify in the same pass; each later one calls SetText
-        // again and overrides the earlier one, and its queued lines are added as well.
+        // only once. Only the first block that qualifies shows its text in a pass; the others
+        // wait until that dialog and its queued lines are closed.
         if (Main.main.player.SaveData.StoryDialogs.story1 == false) {
             Main.main.player.SaveData.StoryDialogs.story1 = true;
             formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story1"), 0.5f, SpeakDialogPerson.Elof);
             Playing = true;
+            return;
         }
         // The booster tutorial depends on coins (500 or more) rather than on level progress.
         if (Main.main.player.SaveData.Coin >= 500) {
@@ -87,6 +88,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.tutorialbooster = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("tutorialbooster"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 3) {
@@ -95,6 +97,7 @@ public class MapStory : MonoBehaviour {
                 this.formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story3"), 0.5f, SpeakDialogPerson.Freyr);
                 NextDialogs.Add(new NextDialog("story3_2", SpeakDialogPerson.Elof));
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 5) {
@@ -102,6 +105,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story5 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story5"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 7) {
@@ -110,6 +114,7 @@ public class MapStory : MonoBehaviour {
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story7"), 0.5f, SpeakDialogPerson.Idyl);
                 NextDialogs.Add(new NextDialog("story7_2", SpeakDialogPerson.Elof));
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 9) {
@@ -118,6 +123,7 @@ public class MapStory : MonoBehaviour {
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story9"), 0.5f, SpeakDialogPerson.Freyr);
                 NextDialogs.Add(new NextDialog("story9_2", SpeakDialogPerson.Elof));
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 11) {
@@ -125,6 +131,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story11 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story11"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 13) {
@@ -132,6 +139,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story13 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story13"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 16) {
@@ -139,6 +147,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story16 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story16"), 0.5f, SpeakDialogPerson.Freyr);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 20) {
@@ -146,6 +155,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story20 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story20"), 0.5f, SpeakDialogPerson.Freyr);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 23) {
@@ -154,6 +164,7 @@ public class MapStory : MonoBehaviour {
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story23"), 0.5f, SpeakDialogPerson.Idyl);
                 NextDialogs.Add(new NextDialog("story23_2", SpeakDialogPerson.Elof));
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 26) {
@@ -163,6 +174,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story25 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story25"), 0.5f, SpeakDialogPerson.Freyr);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 28) {
@@ -170,6 +182,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story28 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story28"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 32) {
@@ -178,6 +191,7 @@ public class MapStory : MonoBehaviour {
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story32"), 0.5f, SpeakDialogPerson.Idyl);
                 NextDialogs.Add(new NextDialog("story32_2", SpeakDialogPerson.Elof));
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 34) {
@@ -185,6 +199,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story34 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story34"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 37) {
@@ -192,6 +207,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story37 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story37"), 0.5f, SpeakDialogPerson.Freyr);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 40) {
@@ -199,6 +215,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story40 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story40"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 44) {
@@ -207,6 +224,7 @@ public class MapStory : MonoBehaviour {
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story44"), 0.5f, SpeakDialogPerson.Idyl);
                 NextDialogs.Add(new NextDialog("story44_2", SpeakDialogPerson.Elof));
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 48) {
@@ -214,6 +232,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story48 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story48"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 53) {
@@ -221,6 +240,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story53 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story53"), 0.5f, SpeakDialogPerson.Freyr);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 56) {
@@ -228,6 +248,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story56 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story56"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 59) {
@@ -235,6 +256,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story59 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story59"), 0.5f, SpeakDialogPerson.Idyl);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 63) {
@@ -242,6 +264,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story63 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story63"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 68) {
@@ -250,6 +273,7 @@ public class MapStory : MonoBehaviour {
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story68"), 0.5f, SpeakDialogPerson.Freyr);
                 Playing = true;
                 NextDialogs.Add(new NextDialog("story68_2", SpeakDialogPerson.Elof));
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 72) {
@@ -263,7 +287,7 @@ public class MapStory : MonoBehaviour {
                 NextDialogs.Add(new NextDialog("story72_3", SpeakDialogPerson.Idyl));
                 NextDialogs.Add(new NextDialog("story72_4", SpeakDialogPerson.Freyr));
                 NextDialogs.Add(new NextDialog("story72_5", SpeakDialogPerson.Idyl));
-
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 74) {
@@ -271,6 +295,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story74 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story74"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 85) {
@@ -281,6 +306,7 @@ public class MapStory : MonoBehaviour {
                 NextDialogs.Add(new NextDialog("story76_3", SpeakDialogPerson.Idyl));
                 NextDialogs.Add(new NextDialog("story76_4", SpeakDialogPerson.Freyr));
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 90) {
@@ -288,6 +314,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story79 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story79"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 95) {
@@ -296,6 +323,7 @@ public class MapStory : MonoBehaviour {
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story83"), 0.5f, SpeakDialogPerson.Freyr);
                 NextDialogs.Add(new NextDialog("story83_2", SpeakDialogPerson.Elof));
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 100) {
@@ -303,6 +331,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story86 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story86"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 105) {
@@ -310,6 +339,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story90 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story90"), 0.5f, SpeakDialogPerson.Freyr);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 110) {
@@ -317,6 +347,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story94 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story94"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 115) {
@@ -324,6 +355,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story99 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story99"), 0.5f, SpeakDialogPerson.Freyr);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 120) {
@@ -331,6 +363,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story103 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story103"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 125) {
@@ -338,6 +371,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story109 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story109"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         if (Main.main.player.SaveData.ActiveLevelFileName >= 130) {
@@ -345,6 +379,7 @@ public class MapStory : MonoBehaviour {
                 Main.main.player.SaveData.StoryDialogs.story114 = true;
                 formDialog.SetText(I2.Loc.LocalizationManager.GetTermTranslation("story114"), 0.5f, SpeakDialogPerson.Elof);
                 Playing = true;
+                return;
             }
         }
         // Plays after the ending cutscene has set Cutscene_Ending, once per save.

@@ -108,6 +108,8 @@ public class PublisherSplash : MonoBehaviour {
 				Delay = 0;
 				SplashNow++;
 				// A splash whose sprite is missing is skipped.
+				if (SplashNow == 2 && !Splash2)
+					SplashNow++;
 				if (SplashNow == 2 && Splash2)
 				{
 					Black.FadeIn(ShowSplash2);

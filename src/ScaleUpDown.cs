@@ -46,7 +46,7 @@ public class ScaleUpDown : MonoBehaviour {
 				Scale = new Vector3(MaxValue,MaxValue,MaxValue);
 			}
 		}
-		if (UpDown == 0)
+		else if (UpDown == 0)
 		{
 			Scale = new Vector3(Scale.x + (Time.deltaTime * Speed) ,Scale.y + (Time.deltaTime * Speed),Scale.z + (Time.deltaTime * Speed));
 			// Only x is tested; after the first clamp all axes hold the same value. With the

@@ -390,28 +390,30 @@ public class SelectionArea : MonoBehaviour
     }
 
     /// <summary>
-    /// CardsProcessed is only used for its count; the swap loop pairs cards by their order in
-    /// CardsInSelection.
+    /// CardsProcessed holds the selection by falling z; the swap loop pairs its ends, moving inward,
+    /// so the stacking order is reversed.
     /// </summary>
     public void InvertZ()
     {
         List<Card> CardsProcessed = new List<Card>();
         foreach (Card c in CardsInSelection)
         {
-            if (CardsProcessed.Count == 0 || c.transform.position.z <= CardsProcessed[CardsProcessed.Count - 1].transform.position.z)
+            // Kept in falling z order: each card goes in before the first card with a lower z.
+            int index = CardsProcessed.FindIndex(p => c.transform.position.z > p.transform.position.z);
+            if (index < 0)
             {
                 CardsProcessed.Add(c);
             }
             else
             {
-                CardsProcessed.Insert(0, c);
+                CardsProcessed.Insert(index, c);
             }
         }
         // With an odd count the middle card keeps its z.
         for (int i = 0; i < CardsProcessed.Count / 2; i++)
         {
-            Card c1 = CardsInSelection[i];
-            Card c2 = CardsInSelection[CardsInSelection.Count - 1 - i];
+            Card c1 = CardsProcessed[i];
+            Card c2 = CardsProcessed[CardsProcessed.Count - 1 - i];
             // The first z is kept aside so the pair can swap without losing it.
             float z = c1.transform.position.z;
             c1.transform.position = new Vector3(c1.transform.position.x, c1.transform.position.y, c2.transform.position.z);

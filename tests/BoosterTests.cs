@@ -45,11 +45,15 @@ public class BoosterTests
     [Fact]
     public void MagnetLiftsTheHammerCardClear()
     {
-        var run = With(b => b.Magnet = 1, C(7, Naipe.Club, -400, 100, obstacle: "rock_2"), C(2, Naipe.Heart, 0, 100, -1, obstacle: "hammer"), C(9, Naipe.Spade, 0, 180, -2));
-        run.Do("click Magnet", "wait 4");
-        Assert.Equal(0, Boosters.Magnet);
+        var run = With(b => b.Magnet = 2, C(7, Naipe.Club, -400, 100, obstacle: "rock_2"), C(2, Naipe.Heart, 0, 100, -1, obstacle: "hammer"), C(9, Naipe.Spade, 0, 180, -2));
+        run.Do("click Magnet", "wait 0.5", "click Magnet", "wait 4");
+        Assert.Equal(1, Boosters.Magnet);
         Assert.Equal(-100, Card("heart_2 1").transform.localPosition.z);
         Assert.False(Card("heart_2 1").ComCartaEmCima);
+        run.Do("click Magnet", "wait 1");
+        Assert.Equal(1, Level.instance.MagnetUsing.GetComponent<tk2dSprite>().color.a);
+        run.Do("wait 3");
+        Assert.Equal(0, Boosters.Magnet);
         run.Do("mouse 960 640", "down 0", "wait 0.1", "up 0", "wait 0.5");
         Assert.Equal("", Card("heart_2 1").Obstacle);
     }

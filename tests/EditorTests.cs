@@ -107,6 +107,15 @@ public class EditorTests
         Assert.Equal(new[] { 160f, 220f }, new[] { a.transform.localPosition.y, b.transform.localPosition.y }.OrderBy(y => y));
         run.Do("key Z");
         Assert.Equal(new[] { -4f, -1f }, new[] { a.transform.localPosition.z, b.transform.localPosition.z });
+
+        TakeFromDeck(run, 760, 700);
+        Select(run, "600 800", "1300 500");
+        var zs = new[] { -1f, -4f, -2f };
+        for (int i = 0; i < 3; i++) { var t = Area.CardsInSelection[i].transform; t.localPosition = new Vector3(t.localPosition.x, t.localPosition.y, zs[i]); }
+        run.Do("key Z");
+        Assert.Equal(new[] { -4f, -1f, -2f }, Area.CardsInSelection.Select(c => c.transform.localPosition.z));
+        run.Do("key Y", "key Y");
+        Assert.Equal(Vector3.one, LevelEditor.instance.labelMessage.transform.localScale);
     }
 
     [Fact]
@@ -189,6 +198,12 @@ public class EditorTests
         Assert.Equal(2, Board.Mesa.Count);
         Assert.Equal(2, Area.CardsInSelection.Count);
         Assert.Equal(new[] { 0f, 200f }, Board.Mesa.Select(c => c.transform.localPosition.x).OrderBy(x => x));
+
+        Area.CardsInSelection.Clear();
+        Board.Deck.RemoveRange(1, Board.Deck.Count - 1);
+        run.Do("click 01", "wait 0.1");
+        Assert.DoesNotContain("Exception", run.Log);
+        Assert.Equal(3, Board.Mesa.Count);
     }
 
     [Fact]
@@ -198,7 +213,10 @@ public class EditorTests
         Assert.Equal(8, Board.Background);
         run.Do("click NextBackground", "click NextBackground", "click ShowBackground", "wait 0.1");
         Assert.Equal(2, Board.Background);
-        Assert.True(run.Shows("bk2(Clone): bk2"));
+        var shown = Board.BackgroundGameObject.transform.GetChild(0);
+        Assert.True(run.Shows("bk2: bk2"));
+        run.Do("wait 0.1");
+        Assert.Same(shown, Board.BackgroundGameObject.transform.GetChild(0));
     }
 
     [Fact]

@@ -101,6 +101,15 @@ public class MapTests
         run.Do("wait 2");
         Assert.False(Main.main.player.SaveData.Chapter(2).Level(1).Locked);
         Assert.True(run.Shows("labelPlayChapter: Chapter 2"));
+
+        OnMap(p =>
+        {
+            Won(p, 1, 3); Won(p, 2, 2); Won(p, 3, 2);
+            p.Chapter(2).Unlocked = true;
+            p.ActiveChapter = 2; p.ActiveLevel = 1; p.ActiveLevelFileName = 3;
+            p.StoryDialogs.story3 = true;
+        });
+        Assert.Equal(4, Main.main.player.SaveData.ActiveLevelFileName);
     }
 
     [Fact]
@@ -124,9 +133,12 @@ public class MapTests
         Assert.False(MapStory.instance.formDialog.gameObject.activeSelf);
         Assert.True(Main.main.player.SaveData.StoryDialogs.story3);
 
-        run = OnMap(p => { p.Coin = 500; p.StoryDialogs.story3 = true; }, 2.5f);
+        run = OnMap(p => { p.Coin = 500; p.ActiveLevel = p.ActiveLevelFileName = 3; }, 2.5f);
         Assert.True(run.Shows("Label: You have coins! Buy boosters in the store."));
         Assert.True(run.Shows("labelYourGold: 500"));
+        Assert.False(Main.main.player.SaveData.StoryDialogs.story3);
+        run.Do("click formDialog", "wait 3");
+        Assert.True(run.Shows("Label: Story line 3."));
     }
 
     [Fact]

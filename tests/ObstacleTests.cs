@@ -30,9 +30,9 @@ public class ObstacleTests
         var rock = C(7, Naipe.Club, 0, 100, obstacle: "rock_2");
         var hammer = C(2, Naipe.Heart, 300, 100, obstacle: "hammer");
         var under = C(9, Naipe.Spade, 0, 200, -0.5f, false);
-        var run = Start(new[] { rock, hammer, C(7, Naipe.Diamond, -300, 100, obstacle: "rock_1") }, Sixes);
+        var run = Start(new[] { rock, hammer, C(7, Naipe.Diamond, -300, 100, obstacle: "rock_1"), C(3, Naipe.Heart, 600, 100, obstacle: "hammer") }, Sixes);
         run.Do("click club_7 1", "wait 0.5");
-        Assert.Equal(3, Board.Mesa.Count);
+        Assert.Equal(4, Board.Mesa.Count);
         run.Do("click heart_2 1", "wait 0.9");
         Assert.Equal("rock_1", Card("club_7 1").Obstacle);
         run.Do("wait 0.8");
@@ -42,8 +42,10 @@ public class ObstacleTests
         Assert.Equal("rock_1", Card("diamond_7 1").Obstacle);
         run.Do("wait 1.5");
         Assert.False(PathologicalGames.PoolManager.Pools["level"].transform.Find("HammerUse").gameObject.activeSelf);
+        run.Do("click heart_3 1", "wait 1");
+        Assert.Equal("", Card("club_7 1").Obstacle);
         run.Do("click club_7 1", "wait 0.5");
-        Assert.Equal(2, Board.Mesa.Count);
+        Assert.Equal(3, Board.Mesa.Count);
     }
 
     [Fact]
@@ -108,5 +110,9 @@ public class ObstacleTests
         var values = Board.Mesa.Where(c => c.Info.CardType == CardType.Card && !c.Info.FixedCard && c.Obstacle == "").Select(c => c.CardNumber).Concat(Board.Deck.Select(c => c.CardNumber)).OrderBy(n => n);
         Assert.Equal(new[] { 2, 3, 13, 13, 13, 13 }, values);
         Assert.NotEqual(new[] { 2, 3 }, Board.Mesa.Take(2).Select(c => c.CardNumber));
+
+        var run = Start(new[] { C(2, Naipe.Club, 0, 100) }, Deck(), d => d.ShuffleBoard = true, 1);
+        Assert.DoesNotContain("Exception", run.Log);
+        Assert.Equal(2, Board.Mesa.Single().CardNumber);
     }
 }
