@@ -108,7 +108,7 @@ public class Level : MonoBehaviour {
 		// The displayed value climbs toward the bonus and is rounded up each step, so it never
 		// sticks just below the target.
 		if(CoinBonusValue < CoinBonus){
-			CoinBonusValue = Mathf.CeilToInt(Mathf.Lerp(CoinBonusValue, (float)CoinBonus, Time.deltaTime * 10));
+			CoinBonusValue = Mathf.CeilToInt(Mathf.Lerp(CoinBonusValue, CoinBonus, Time.deltaTime * 10));
 		}
 		levelCoin.text = (int)CoinBonusValue + "";
 		labelUndoAvailable.text = CardBoard.instance.UndoAvailable + "";

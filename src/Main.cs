@@ -165,7 +165,7 @@ public class Main : MonoBehaviour
             SetFullScreen(Screen.fullScreen);
         }
 
-        if ((bool)MasterAudio.SafeInstance && !MasterAudio.IsWarming)
+        if (MasterAudio.SafeInstance && !MasterAudio.IsWarming)
         {
             // Applied every physics step, so a volume change takes effect even when MasterAudio
             // loads later.

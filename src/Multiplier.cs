@@ -42,11 +42,11 @@ public class Multiplier : MonoBehaviour
 	{
 		// Maps multiplier 1..Max onto 1..0; with Max 5 and multiplier 3, Pos is 1 - 2/4 = 0.5. Max
 		// of 1 divides by zero.
-		float Pos = (1f - (((float)Level.instance.ComboMultiplier - 1f) / ((float)Level.instance.ComboMultiplierMax-1f)));
+		float Pos = (1f - ((Level.instance.ComboMultiplier - 1f) / (Level.instance.ComboMultiplierMax-1f)));
 		
 		// The base plus additive sum is clamped to Max first, so the overlay never passes a full
 		// ring.
-		float PosAdditive = (1f - (((float)Mathf.Clamp((float)Level.instance.ComboMultiplier + (float)Level.instance.ComboMultiplierAdditive, 0f, Level.instance.ComboMultiplierMax) - 1f) / ((float)Level.instance.ComboMultiplierMax-1f)));
+		float PosAdditive = (1f - ((Mathf.Clamp(Level.instance.ComboMultiplier + Level.instance.ComboMultiplierAdditive, 0f, Level.instance.ComboMultiplierMax) - 1f) / (Level.instance.ComboMultiplierMax-1f)));
 
 		// A rising position snaps at once, so only the fall back is eased by the Lerp below.
 		if (Pos > CurrentPos){
@@ -61,7 +61,7 @@ public class Multiplier : MonoBehaviour
 		CurrentPos = Mathf.Lerp(CurrentPos, Pos, Time.deltaTime);
 		CurrentPosAdditive = Mathf.Lerp(CurrentPosAdditive, PosAdditive, Time.deltaTime);
       
-		labelCurrentMultiplier.text = ((float)(Level.instance.ComboMultiplier + Level.instance.ComboMultiplierAdditive)).ToString("0.0");
+		labelCurrentMultiplier.text = (Level.instance.ComboMultiplier + Level.instance.ComboMultiplierAdditive).ToString("0.0");
 
 		labelCombo.text = "" + CardBoard.instance.Stats.CardsCombo;
 
