@@ -148,13 +148,13 @@ public class ChapterButton : MonoBehaviour
                 DesbloqueandoAgora = true;
                 var starCount = StarsToUnlock;
                 var delay = 0f;
-                var CBotom = default(ChapterButton);
-                // If no button for the previous chapter is found, CBotom is left as the last
-                // button in the list.
+                ChapterButton previousButton = null;
+                // If no button for the previous chapter is found, previousButton is left as the
+                // last button in the list.
                 for (var i = 0; i < ChapterButtons.Count; i++)
                 {
-                    CBotom = ChapterButtons[i];
-                    if (CBotom.Chapter == Chapter - 1) break;
+                    previousButton = ChapterButtons[i];
+                    if (previousButton.Chapter == Chapter - 1) break;
                 }
 
                 // One star per required star, spaced 0.4 s apart; e.g. 7 stars leave delay at 2.8
@@ -162,7 +162,7 @@ public class ChapterButton : MonoBehaviour
                 for (var i = 1; i <= starCount; i++)
                 {
                     var stars =
-                        (GameObject) Instantiate(Resources.Load("Prefabs/Map/StarUnlock"), CBotom.transform.position,
+                        (GameObject) Instantiate(Resources.Load("Prefabs/Map/StarUnlock"), previousButton.transform.position,
                             Quaternion.identity);
                     stars.transform.parent = transform.parent.transform;
                     stars.transform.localScale = Vector3.zero;

@@ -158,9 +158,9 @@ public class LevelStory : MonoBehaviour
         // PlayingTime resets to 0 whenever Playing was false on a tick, so this check can return
         // early and drop the queued dialog.
         if (PlayingTime < 2) return;
-        var val = NextDialogs[0];
-        NextDialogs.Remove(val);
-        formDialog.SetText(LocalizationManager.GetTermTranslation(val.Text), 0, val.Person);
+        var next = NextDialogs[0];
+        NextDialogs.Remove(next);
+        formDialog.SetText(LocalizationManager.GetTermTranslation(next.Text), 0, next.Person);
         // The queued dialog gets its own two seconds before a tap can dismiss it.
         PlayingTime = 0;
     }

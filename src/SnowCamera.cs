@@ -39,12 +39,12 @@ public class SnowCamera : MonoBehaviour {
 			MasterAudio.FadePlaylistToVolume("Snow",0,0.3f);
 			DOTween.To(()=> color, x=> color = x, new Color(1,1,1,0), 0.1f);
 		}
-		var num = 1f;
+		var loadingFade = 1f;
 		// Outside the main menu, snow also fades with the loading background while Loading is
 		// leaving.
 		if (Application.loadedLevelName != "mainmenu")
-			num = Loading.instance != null && Loading.instance.Saindo ? Loading.instance.BackGround.color.a : 1;
+			loadingFade = Loading.instance != null && Loading.instance.Saindo ? Loading.instance.BackGround.color.a : 1;
 
-		ParticleMaterial.material.SetColor("_TintColor", new Color(1,1,1, color.a * num));
+		ParticleMaterial.material.SetColor("_TintColor", new Color(1,1,1, color.a * loadingFade));
 	}
 }

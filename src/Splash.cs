@@ -53,7 +53,7 @@ public class Splash : MonoBehaviour {
 
 	}
 
-	void ni()
+	void AllowExit()
 	{
 		PodeSair = true;
 	}

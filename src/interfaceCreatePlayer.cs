@@ -69,13 +69,12 @@ public class interfaceCreatePlayer : MonoBehaviour
     /// </summary>
     public void OnTextChanged()
     {
-        var temp = edName.text;
-        var newFile = string.Empty;
-        foreach (var c in temp)
+        var newName = string.Empty;
+        foreach (var c in edName.text)
         {
             if (char.IsLetterOrDigit(c))
-                newFile += c;
+                newName += c;
         }
-        edName.text = newFile;
+        edName.text = newName;
     }
 }
