@@ -71,11 +71,9 @@ public class CardBoard : MonoBehaviour {
     /// closer on z, capped at x = 0.
     /// </summary>
     public void AlignCardsDeck() {
-        int count = 0;
         for(int i = Deck.Count - 1; i >= 0; i--){
             Card _card = Deck[i];
             _card.transform.localPosition = DeckCardPosition(i + 1);
-            count--;
         }
     }
     /// <summary>

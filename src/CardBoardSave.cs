@@ -77,7 +77,7 @@ public class CardBoardSave
             // The condition holds for any type below CauldronTop or above normal, and for the rest
             // unless both SpecialCardPicked and WildCardPicked are set; only then is a table card
             // in that range skipped.
-            if (cardSave.CardType < CardType.CauldronTop || !Main.main.player.ActiveLevelProgress().SpecialCardPicked || cardSave.CardType > CardType.normal || cardSave.CardType < CardType.CauldronTop || !Main.main.player.ActiveLevelProgress().WildCardPicked) {
+            if (cardSave.CardType < CardType.CauldronTop || !Main.main.player.ActiveLevelProgress().SpecialCardPicked || cardSave.CardType > CardType.normal || !Main.main.player.ActiveLevelProgress().WildCardPicked) {
                 Card _card = CardBoard.instance.AddCard(CardPosition.Mesa, cardSave.CardType, cardSave.CardNumber, cardSave.CardNaipe, cardSave.Flipped, cardSave.Obstacle, cardSave.FixedCard);
                 _card.transform.localPosition = cardSave.Position;
                 _card.transform.localEulerAngles = cardSave.Rotation;

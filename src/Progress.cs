@@ -101,12 +101,10 @@ public class ChapterProgress
 	/// </summary>
 	public int TotalStarsNumber()
 	{
-		int totalStars = 0;
 		int totalMax = 0;
 		foreach (LevelProgress level in this.LevelProgress)
 		{
 			totalMax += 3;
-			totalStars += level.Stars;
 		}
 		return totalMax;
 	}
@@ -117,10 +115,8 @@ public class ChapterProgress
 	public int TotalStarsAchievedNumber()
 	{
 		int totalStars = 0;
-		int totalMax = 0;
 		foreach (LevelProgress level in this.LevelProgress)
 		{
-			totalMax += 3;
 			totalStars += level.Stars;
 		}
 		return totalStars;
